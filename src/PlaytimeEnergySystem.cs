@@ -1,0 +1,131 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class PlaytimeEnergySystem : MonoBehaviour
+{
+    public bool isUI;
+    public Image energyBar;
+    public Text energyBarText, timer;
+    private TimeSpan timeSinceEnergyFill, timeToEnergyRefill;
+    private DateTime lastEnergyFill;
+    private int minutesToRefill = 30;
+
+    public string debug;
+
+    private static PlaytimeEnergySystem instanceRef;
+
+    void Awake()
+    {
+        if (!isUI)
+        {
+            //This makes sure the object will be kept while moving onto other scenes making it into a singleton
+            if (instanceRef == null)
+            {
+                instanceRef = this;
+                DontDestroyOnLoad(gameObject);
+            }
+            else
+            {
+                DestroyImmediate(gameObject);
+            }
+        }
+    }
+
+    void Start()
+    {
+        if (!isUI)
+        {
+            string string_init_energy = "Init Energy";
+            if (DataManager.IsItemUnlocked(string_init_energy) == false)
+            {
+                DataManager.SetGameEnergy(DataManager.maxGameEnergy);
+                PlayerPrefs.SetString("lastEnergyFill", DateTime.Now.ToString());
+                DataManager.UnlockItem(string_init_energy);
+            }
+
+            // The saved fill time is parsed back with the same format it was written in; the
+            // fallback parses this object's name string.
+            lastEnergyFill = DateTime.Parse(PlayerPrefs.GetString("lastEnergyFill", this.ToString()));
+            Debug.Log(PlayerPrefs.GetString("lastEnergyFill"));
+        }
+        //UI
+        else
+        {
+            if (energyBar != null)
+            {
+                energyBar.fillAmount = 1;
+            }
+
+            energyBarText.text = DataManager.GetGameEnergy() + "/" + DataManager.maxGameEnergy;
+
+            if (timer != null)
+            {
+                // The UI copy hands its timer text to the persistent controller, which writes the
+                // countdown each frame.
+                var obj = GameObject.Find("GameTimeController");
+                obj.GetComponent<PlaytimeEnergySystem>().timer = timer;
+            }
+        }
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (!isUI)
+        {
+            // Elapsed time is measured against the value from the previous frame, then the stored
+            // value is re-read below.
+            timeSinceEnergyFill = System.DateTime.Now - lastEnergyFill;
+            lastEnergyFill = System.DateTime.Parse(PlayerPrefs.GetString("lastEnergyFill", this.ToString()));
+
+            // With 30 minutes and 12 minutes elapsed this gives 18:00; once elapsed passes 30
+            // minutes it turns negative until the refill below.
+            timeToEnergyRefill = TimeSpan.FromMinutes(minutesToRefill) - timeSinceEnergyFill;
+            PlayerPrefs.SetString("Energy Timer", string.Format("{0:D2}:{1:D2}", timeToEnergyRefill.Minutes, timeToEnergyRefill.Seconds));
+
+            if (DataManager.GetGameEnergy() < DataManager.maxGameEnergy)
+            {
+                // Only one point is added per frame, and the fill time advances by exactly one
+                // interval rather than to now, so time left over carries into the next point.
+                if (timeSinceEnergyFill > TimeSpan.FromMinutes(minutesToRefill))
+                {
+                    DataManager.AddEnergy(1);
+                    lastEnergyFill = lastEnergyFill + TimeSpan.FromMinutes(minutesToRefill);
+                    PlayerPrefs.SetString("lastEnergyFill", lastEnergyFill.ToString());
+                }
+
+                if (timer != null)
+                {
+                    var timer_string = PlayerPrefs.GetString("Energy Timer");
+                    timer.text = timer_string;
+                }
+            }
+            else
+            {
+                // While energy is full the fill time keeps tracking now, so the countdown starts
+                // fresh the moment energy drops below maximum.
+                PlayerPrefs.SetString("lastEnergyFill", DateTime.Now.ToString());
+
+                if (timer != null)
+                {
+                    timer.text = string.Empty;
+                }
+            }
+        }
+        //UI
+        else
+        {
+            if (energyBar != null)
+            {
+                // Cast to float so the fill ratio is fractional; integer division would give only
+                // 0 or 1.
+                energyBar.fillAmount = (float)DataManager.GetGameEnergy() / DataManager.maxGameEnergy;
+            }
+
+            energyBarText.text = DataManager.GetGameEnergy() + "/" + DataManager.maxGameEnergy;
+        }
+
+        debug = Convert.ToString(TimeSpan.FromMinutes(minutesToRefill) - timeSinceEnergyFill);
+    }
+}
