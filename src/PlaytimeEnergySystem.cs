@@ -44,9 +44,9 @@ public class PlaytimeEnergySystem : MonoBehaviour
                 DataManager.UnlockItem(string_init_energy);
             }
 
-            // The saved fill time is parsed back with the same format it was written in; the
-            // fallback parses this object's name string.
-            lastEnergyFill = DateTime.Parse(PlayerPrefs.GetString("lastEnergyFill", this.ToString()));
+            // The saved fill time is parsed back with the same format it was written in; with
+            // nothing saved it falls back to now.
+            lastEnergyFill = DateTime.Parse(PlayerPrefs.GetString("lastEnergyFill", DateTime.Now.ToString()));
             Debug.Log(PlayerPrefs.GetString("lastEnergyFill"));
         }
         //UI
@@ -77,7 +77,7 @@ public class PlaytimeEnergySystem : MonoBehaviour
             // Elapsed time is measured against the value from the previous frame, then the stored
             // value is re-read below.
             timeSinceEnergyFill = System.DateTime.Now - lastEnergyFill;
-            lastEnergyFill = System.DateTime.Parse(PlayerPrefs.GetString("lastEnergyFill", this.ToString()));
+            lastEnergyFill = System.DateTime.Parse(PlayerPrefs.GetString("lastEnergyFill", DateTime.Now.ToString()));
 
             // With 30 minutes and 12 minutes elapsed this gives 18:00; once elapsed passes 30
             // minutes it turns negative until the refill below.

@@ -66,7 +66,7 @@ public class TransformationAbility : MonoBehaviour {
 		if (auraNormal != null) {
 			// Alpha 125 of 255 keeps the normal aura about half transparent.
 			byte alpha = 125;
-			auraColor = new Color (auraNormal.startColor.r, auraNormal.startColor.g, auraNormal.startColor.b, alpha);
+			auraColor = new Color (auraNormal.startColor.r, auraNormal.startColor.g, auraNormal.startColor.b, alpha / 255f);
 			auraNormal.startColor = auraColor;
 		} else {
 			Debug.Log ("Normal Aura Not Set On Skin Controller");
