@@ -91,6 +91,7 @@ public static class Scenes
 			for (int e = 0; e < (w == 2 ? 1 : w + 1); e++) {
 				CharacterActions enemy = w == 2 ? Fighter ("Boss", "Enemy", 1, 2) : Fighter ("Enemy-" + (e + 1), "Enemy", 1);
 				enemy.transform.parent = waves [w].transform;
+				enemy.gameObject.SetActive (true);
 				enemy.transform.position = new Vector3 (5 + 2 * e, 0, 0);
 				EnemyAI enemyAI = enemy.GetComponent<EnemyAI> ();
 				enemyAI.rewardDrop = reward;
