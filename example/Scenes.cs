@@ -31,7 +31,7 @@ public static class Scenes
 		return go;
 	}
 
-	// Registers every prefab under the Resources path the scripts load it by.
+	// Registers every prefab under the Resources path the scripts load it by, and the scene builders.
 	public static void Prefabs ()
 	{
 		foreach (string sound in new[] { "punchHit", "punchBlock", "powerDash", "teleport", "revertTransformation", "transformation" })
@@ -101,6 +101,7 @@ public static class Scenes
 		Challenge ("Challenge-1", "Canyon", Make ("Ability-Flare"), waves [0], waves [1]);
 		Challenge ("Challenge-2", "Volcano", null, waves [2]);
 		Challenge ("Challenge-1-1", "Canyon", null, waves [0]);
+		Engine.scenes [UIGameOver.menuScene] = BuildMenu;
 	}
 
 	static void Challenge (string name, string sceneName, GameObject unlockable, params GameObject[] waves)
@@ -113,6 +114,7 @@ public static class Scenes
 		if (unlockable != null)
 			Prefab (unlockable);
 		Resources.Register ("Challenges/" + name, challenge.gameObject);
+		Engine.scenes [sceneName] = BuildStage;
 	}
 
 	// A fighter with its attacks, blasts, hub and forms; each form multiplies its power.

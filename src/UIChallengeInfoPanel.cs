@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
@@ -18,5 +19,22 @@ public class UIChallengeInfoPanel : MonoBehaviour
 	public void SetCost (int energyCost)
 	{
 		cost = energyCost;
+	}
+
+	// The accept button.
+	public void AcceptChallenge ()
+	{
+		Accept (challenge, cost);
+	}
+
+	// With enough game energy the cost is spent and the challenge's scene loads.
+	public static void Accept (Challenge challengeInfo, int energyCost)
+	{
+		if (DataManager.GetGameEnergy () >= energyCost) {
+			DataManager.AddEnergy (-energyCost);
+			SceneManager.LoadScene (challengeInfo.sceneName);
+		} else {
+			Debug.Log ("Not Enough Energy");
+		}
 	}
 }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
@@ -6,13 +7,34 @@ using UnityEngine.UI;
 /// </summary>
 public class UIGameOver : MonoBehaviour
 {
+	public const string menuScene = "Menu";
 	public Text textOutcome;
 	public GameObject buttonNextChallenge;
+	// the energy a challenge costs, as the menu's info panel charges it
+	public int challengeCost = 1;
 
 	public void OnTriggerGameOver (int challengeMaxNumber, bool success)
 	{
 		textOutcome.text = success ? "Challenge complete" : "Challenge failed";
 		// The next challenge is offered only after a win below the last challenge.
 		buttonNextChallenge.SetActive (success && DataManager.GetChallengeIndex () < challengeMaxNumber);
+	}
+
+	// The next challenge button: the next main challenge is stored as the menu stores it, then accepted.
+	public void NextChallenge ()
+	{
+		int index = DataManager.GetChallengeIndex () + 1;
+		GameObject challengeObject = Resources.Load ("Challenges/Challenge-" + index) as GameObject;
+		DataManager.SetChallengeIndex (index);
+		DataManager.SetChallengeList (challengeObject.name);
+		DataManager.SetChallengeType (true);
+		DataManager.SetCurrentChallengeLevel ("Challenge-" + index);
+		UIChallengeInfoPanel.Accept (challengeObject.GetComponent<Challenge> (), challengeCost);
+	}
+
+	// The menu button.
+	public void BackToMenu ()
+	{
+		SceneManager.LoadScene (menuScene);
 	}
 }

@@ -221,6 +221,8 @@ namespace UnityEngine
 		internal static List<GameObject> objects = new List<GameObject> ();
 		internal static List<(Object obj, float at)> pending = new List<(Object, float)> ();
 		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo> ();
+		// the host's scene builders by scene name, run by SceneManager.LoadScene
+		public static Dictionary<string, Action> scenes = new Dictionary<string, Action> ();
 
 		public static void Frame (float delta)
 		{
@@ -259,6 +261,7 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToList ())
 				Object.DestroyImmediate (go);
 			pending.Clear ();
+			scenes.Clear ();
 			Time.time = Time.deltaTime = 0;
 			Time.timeScale = 1;
 			Resources.assets.Clear ();

@@ -46,9 +46,14 @@ namespace UnityEngine.SceneManagement
 {
 	public static class SceneManager
 	{
-		// Every object goes but prefabs and those kept by DontDestroyOnLoad; the host then builds
-		// the named scene.
-		public static void LoadScene (string sceneName) { Engine.Unload (); }
+		// Every object goes but prefabs and those kept by DontDestroyOnLoad; then the builder the
+		// host registered under the scene's name builds it.
+		public static void LoadScene (string sceneName)
+		{
+			Engine.Unload ();
+			if (Engine.scenes.TryGetValue (sceneName, out System.Action build))
+				build ();
+		}
 	}
 }
 

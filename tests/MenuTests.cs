@@ -19,8 +19,7 @@ public class MenuTests : GameTest
 
 	static void ReloadMenu ()
 	{
-		SceneManager.LoadScene ("Menu");
-		Scenes.BuildMenu ();
+		SceneManager.LoadScene (UIGameOver.menuScene);
 		Frames (1);
 	}
 
@@ -70,6 +69,29 @@ public class MenuTests : GameTest
 		Assert.Equal ("- No reward", Find<UIChallengeInfoPanel> ("UI-ChallengeInfo").status_reward.text);
 		Assert.False (DataManager.IsMainChallenge ());
 		Assert.Equal (1, DataManager.GetSideChallengeIndex ());
+	}
+
+	[Fact]
+	public void AcceptingSpendsTheCostAndLoadsTheChallengesStageOnlyWithEnoughEnergy ()
+	{
+		Find<CharacterSelection> ("Character-Blaze").SelectCharater ();
+		Challenge ("Challenge-1").OpenInfoWindow ();
+		Find<UIChallengeInfoPanel> ("UI-ChallengeInfo").AcceptChallenge ();
+		Assert.Equal (4, DataManager.GetGameEnergy ());
+		Assert.Null (GameObject.Find ("ChallengeList"));
+		Frames (200);
+		StageController stage = Find<StageController> ("StageController");
+		Assert.Equal ("Canyon", stage.challenge.sceneName);
+		Assert.Equal (1, stage.enemyCount);
+		Assert.NotNull (GameObject.Find ("Wave-1"));
+
+		ReloadMenu ();
+		DataManager.SetGameEnergy (0);
+		Challenge ("Challenge-1").OpenInfoWindow ();
+		Find<UIChallengeInfoPanel> ("UI-ChallengeInfo").AcceptChallenge ();
+		Assert.Equal (0, DataManager.GetGameEnergy ());
+		Assert.NotNull (GameObject.Find ("ChallengeList"));
+		Assert.Null (GameObject.Find ("StageController"));
 	}
 
 	[Fact]

@@ -45,6 +45,34 @@ public class StageTests : GameTest
 	}
 
 	[Fact]
+	public void NextChallengeAfterAWinStartsChallengeTwoAndTheMenuButtonReturnsToTheMenu ()
+	{
+		SceneManager.LoadScene (UIGameOver.menuScene);
+		Frames (1);
+		Find<CharacterSelection> ("Character-Blaze").SelectCharater ();
+		Find<ChallengeSelect> ("Challenge-1").OpenInfoWindow ();
+		Find<UIChallengeInfoPanel> ("UI-ChallengeInfo").AcceptChallenge ();
+		Frames (200);
+		PlayUntilGameOver ();
+		Frames (100);
+
+		Find<UIGameOver> ("UI-GameOver").NextChallenge ();
+		Assert.Equal (3, DataManager.GetGameEnergy ());
+		Assert.Equal ("Challenge-2", DataManager.GetCurrentChallengeLevel ());
+		Frames (200);
+		Assert.Equal ("Volcano", Find<StageController> ("StageController").challenge.sceneName);
+		Assert.NotNull (GameObject.Find ("Boss"));
+
+		PlayUntilGameOver ();
+		Frames (100);
+		Find<UIGameOver> ("UI-GameOver").BackToMenu ();
+		Frames (1);
+		Assert.Null (GameObject.Find ("StageController"));
+		Assert.True (Find<ChallengeSelect> ("Challenge-2").isUnlocked);
+		Assert.Equal ("3/5", Find<Text> ("EnergyText").text);
+	}
+
+	[Fact]
 	public void PlayersDeathFailsTheStageWithoutProgress ()
 	{
 		StageController stage = Stage ();
