@@ -12,9 +12,12 @@ public class UIGameOver : MonoBehaviour
 	public GameObject buttonNextChallenge;
 	// the energy a challenge costs, as the menu's info panel charges it
 	public int challengeCost = 1;
+	// the challenge after the stage that just ended
+	int nextChallengeIndex;
 
 	public void OnTriggerGameOver (int challengeMaxNumber, bool success)
 	{
+		nextChallengeIndex = DataManager.GetChallengeIndex () + 1;
 		textOutcome.text = success ? "Challenge complete" : "Challenge failed";
 		// The next challenge is offered only after a win below the last challenge.
 		buttonNextChallenge.SetActive (success && DataManager.GetChallengeIndex () < challengeMaxNumber);
@@ -23,7 +26,7 @@ public class UIGameOver : MonoBehaviour
 	// The next challenge button: the next main challenge is stored as the menu stores it, then accepted.
 	public void NextChallenge ()
 	{
-		int index = DataManager.GetChallengeIndex () + 1;
+		int index = nextChallengeIndex;
 		GameObject challengeObject = Resources.Load ("Challenges/Challenge-" + index) as GameObject;
 		DataManager.SetChallengeIndex (index);
 		DataManager.SetChallengeList (challengeObject.name);

@@ -56,8 +56,16 @@ public class StageTests : GameTest
 		PlayUntilGameOver ();
 		Frames (100);
 
+		DataManager.SetGameEnergy (0);
 		Find<UIGameOver> ("UI-GameOver").NextChallenge ();
-		Assert.Equal (3, DataManager.GetGameEnergy ());
+		Find<UIGameOver> ("UI-GameOver").NextChallenge ();
+		Assert.Equal (0, DataManager.GetGameEnergy ());
+		Assert.NotNull (GameObject.Find ("StageController"));
+		Assert.Equal ("Challenge complete", Find<Text> ("Outcome").text);
+
+		DataManager.AddEnergy (1);
+		Find<UIGameOver> ("UI-GameOver").NextChallenge ();
+		Assert.Equal (0, DataManager.GetGameEnergy ());
 		Assert.Equal ("Challenge-2", DataManager.GetCurrentChallengeLevel ());
 		Frames (200);
 		Assert.Equal ("Volcano", Find<StageController> ("StageController").challenge.sceneName);
@@ -69,7 +77,7 @@ public class StageTests : GameTest
 		Frames (1);
 		Assert.Null (GameObject.Find ("StageController"));
 		Assert.True (Find<ChallengeSelect> ("Challenge-2").isUnlocked);
-		Assert.Equal ("3/5", Find<Text> ("EnergyText").text);
+		Assert.Equal ("0/5", Find<Text> ("EnergyText").text);
 	}
 
 	[Fact]
