@@ -20,18 +20,17 @@ public class UIGameOver : MonoBehaviour
 		nextChallengeIndex = DataManager.GetChallengeIndex () + 1;
 		textOutcome.text = success ? "Challenge complete" : "Challenge failed";
 		// The next challenge is offered only after a win below the last challenge.
-		buttonNextChallenge.SetActive (success && DataManager.GetChallengeIndex () < challengeMaxNumber);
+		buttonNextChallenge.SetActive (success && nextChallengeIndex <= challengeMaxNumber);
 	}
 
 	// The next challenge button: the next main challenge is stored as the menu stores it, then accepted.
 	public void NextChallenge ()
 	{
-		int index = nextChallengeIndex;
-		GameObject challengeObject = Resources.Load ("Challenges/Challenge-" + index) as GameObject;
-		DataManager.SetChallengeIndex (index);
+		GameObject challengeObject = Resources.Load ("Challenges/Challenge-" + nextChallengeIndex) as GameObject;
+		DataManager.SetChallengeIndex (nextChallengeIndex);
 		DataManager.SetChallengeList (challengeObject.name);
 		DataManager.SetChallengeType (true);
-		DataManager.SetCurrentChallengeLevel ("Challenge-" + index);
+		DataManager.SetCurrentChallengeLevel ("Challenge-" + nextChallengeIndex);
 		UIChallengeInfoPanel.Accept (challengeObject.GetComponent<Challenge> (), challengeCost);
 	}
 
