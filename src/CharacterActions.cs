@@ -83,8 +83,8 @@ public class CharacterActions : MonoBehaviour {
 
 		gravity = DataManager.characterGravity;
 		characterController 	= GetComponent<CharacterController>();
-		// The Animator is always taken from the first form. Switching forms later activates
-		// another child object, but every call in this class still goes to this same Animator.
+		// The Animator starts as the first form's. Switching forms activates another child
+		// object, whose InitSkin points animController at that form's Animator.
 		animController 			= forms[0].GetComponent<Animator>();
 		characterStats 			= GetComponent<CharacterStats> ();
 		characterTargeting 		= GetComponent<CharacterTargeting>();
@@ -277,9 +277,8 @@ public class CharacterActions : MonoBehaviour {
 		if (target != null){
 			vector = target.position - transform.position;
 		} else {
-			// With no target this normalizes a world position, not a direction, so the result
-			// depends on where the fighter stands.
-			vector = transform.position + transform.forward * 10;
+			// With no target the fighter's own forward direction is used.
+			vector = transform.forward;
 		}
 		return vector.normalized;
 	}
@@ -849,6 +848,9 @@ public class CharacterActions : MonoBehaviour {
 			blocking 	= false;
 			attacking 	= false;
 			blasting 	= false;
+		} else {
+			// The dash sound plays again on the next dash.
+			triggerPowerDashSfx = false;
 		}
 	}
 
@@ -976,9 +978,9 @@ public class CharacterActions : MonoBehaviour {
 		}
 
 	
-		// At zero energy, the form drops back to the base form only once per transformation.
-		// Enemies with a transformation event never revert.
-		if (!attacking || !blasting){
+		// At zero energy, once no attack or blast is running, the form drops back to the base form
+		// only once per transformation. Enemies with a transformation event never revert.
+		if (!attacking && !blasting){
 			if (characterStats.curEnergy <= 0){
 				if (gameObject.tag == "Player"){						
 					if (!transformationRevert){

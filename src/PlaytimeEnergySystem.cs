@@ -40,12 +40,12 @@ public class PlaytimeEnergySystem : MonoBehaviour
             if (DataManager.IsItemUnlocked(string_init_energy) == false)
             {
                 DataManager.SetGameEnergy(DataManager.maxGameEnergy);
-                PlayerPrefs.SetString("lastEnergyFill", DateTime.Now.ToString());
+                PlayerPrefs.SetString("lastEnergyFill", DateTime.Now.ToString("o"));
                 DataManager.UnlockItem(string_init_energy);
             }
 
-            // The saved fill time is parsed back with the same format it was written in; with
-            // nothing saved it falls back to now.
+            // The fill time is saved in the round-trip format, which parses back the same under
+            // any region setting; with nothing saved it falls back to now.
             lastEnergyFill = DateTime.Parse(PlayerPrefs.GetString("lastEnergyFill", DateTime.Now.ToString()));
             Debug.Log(PlayerPrefs.GetString("lastEnergyFill"));
         }
@@ -92,7 +92,7 @@ public class PlaytimeEnergySystem : MonoBehaviour
                 {
                     DataManager.AddEnergy(1);
                     lastEnergyFill = lastEnergyFill + TimeSpan.FromMinutes(minutesToRefill);
-                    PlayerPrefs.SetString("lastEnergyFill", lastEnergyFill.ToString());
+                    PlayerPrefs.SetString("lastEnergyFill", lastEnergyFill.ToString("o"));
                 }
 
                 if (timer != null)
@@ -105,7 +105,7 @@ public class PlaytimeEnergySystem : MonoBehaviour
             {
                 // While energy is full the fill time keeps tracking now, so the countdown starts
                 // fresh the moment energy drops below maximum.
-                PlayerPrefs.SetString("lastEnergyFill", DateTime.Now.ToString());
+                PlayerPrefs.SetString("lastEnergyFill", DateTime.Now.ToString("o"));
 
                 if (timer != null)
                 {

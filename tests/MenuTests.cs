@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -145,6 +146,20 @@ public class MenuTests : GameTest
 		Assert.StartsWith ("28:5", Find<Text> ("EnergyTimer").text);
 		Assert.Equal ("3/5", Find<Text> ("EnergyText").text);
 		Assert.Equal (0.6f, Find<Image> ("EnergyBar").fillAmount);
+
+		// a fill time saved under one region setting reads back under another
+		CultureInfo region = CultureInfo.CurrentCulture;
+		try {
+			CultureInfo.CurrentCulture = new CultureInfo ("ko-KR");
+			DataManager.SetGameEnergy (5);
+			Frames (1);
+			CultureInfo.CurrentCulture = new CultureInfo ("en-US");
+			DataManager.SetGameEnergy (4);
+			Frames (2);
+		} finally {
+			CultureInfo.CurrentCulture = region;
+		}
+		Assert.StartsWith ("29:5", Find<Text> ("EnergyTimer").text);
 	}
 
 	[Fact]
