@@ -250,7 +250,6 @@ public class CharacterActions : MonoBehaviour {
 	//Methods
 	public Vector3 TargetPosition(){
 		Vector3 vector;
-		vector = new Vector3();
 		if (target != null){
 			vector = target.position;
 		} else {
@@ -273,7 +272,6 @@ public class CharacterActions : MonoBehaviour {
 	}
 	public Vector3 TargetDirection(){
 		Vector3 vector;
-		vector = new Vector3();
 		if (target != null){
 			vector = target.position - transform.position;
 		} else {
@@ -641,7 +639,7 @@ public class CharacterActions : MonoBehaviour {
 				if (targetActions.blocking){
 					if (!targetActions.dead){
 						if (IsTargetInRange() && !falling && !stunned){
-							target.GetComponent<CharacterActions>().hit 		= true;
+							targetActions.hit 		= true;
 							if (!targetActions.teleportTriggered){
 								// Blocked hits still refill the defender's energy by 2.5 and no
 								// damage is dealt, up to the energy maximum.
@@ -658,7 +656,7 @@ public class CharacterActions : MonoBehaviour {
 				} else {
 					if (!targetActions.dead){
 						if (IsTargetInRange() && !falling && !stunned){
-							target.GetComponent<CharacterActions>().hit 		= true;
+							targetActions.hit 		= true;
 							if (!targetActions.teleportTriggered){
 								float damage;
 								bool criticial 	= characterStats.CriticalDamageTrigger();
@@ -875,7 +873,6 @@ public class CharacterActions : MonoBehaviour {
 				posotion 		+= target.transform.up * (distance + target.localScale.z);
  	     	}
  	     	transform.position 	= posotion;
-			colliders = null;
 			if (!forms[transformationLevel].retainEnergy){
 				characterStats.curEnergy 	-= energyCost;
 			}

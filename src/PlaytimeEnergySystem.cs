@@ -63,8 +63,7 @@ public class PlaytimeEnergySystem : MonoBehaviour
             {
                 // The UI copy hands its timer text to the persistent controller, which writes the
                 // countdown each frame.
-                var obj = GameObject.Find("GameTimeController");
-                obj.GetComponent<PlaytimeEnergySystem>().timer = timer;
+                GameObject.Find("GameTimeController").GetComponent<PlaytimeEnergySystem>().timer = timer;
             }
         }
     }
@@ -97,8 +96,7 @@ public class PlaytimeEnergySystem : MonoBehaviour
 
                 if (timer != null)
                 {
-                    var timer_string = PlayerPrefs.GetString("Energy Timer");
-                    timer.text = timer_string;
+                    timer.text = PlayerPrefs.GetString("Energy Timer");
                 }
             }
             else

@@ -154,7 +154,7 @@ public class StageController : MonoBehaviour
                     {
                         // The player is moved back to the spawn point before each wave.
                         player.transform.position = playerSpawnPoint.position;
-                        GameObject wave = Instantiate(challenge.waves[currentWave]);
+                        Instantiate(challenge.waves[currentWave]);
                         BattleText.TriggerNextWaveScreenText("WAVE\n" + (currentWave + 1));
                         currentWave++;
                         startWaveTimer = startWaveTimerReset;

@@ -136,7 +136,7 @@ public class TransformationAbility : MonoBehaviour {
 			// including the parent itself.
 			ParticleSystem[] children = parent.transform.GetComponentsInChildren<ParticleSystem> ();
 			foreach (ParticleSystem child in children) {
-				var emit = child.transform.GetComponent<ParticleSystem> ().emission;
+				var emit = child.emission;
 				emit.enabled = trigger;
 			}
 		} else {
