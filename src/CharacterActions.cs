@@ -659,8 +659,8 @@ public class CharacterActions : MonoBehaviour {
 							targetActions.hit 		= true;
 							if (!targetActions.teleportTriggered){
 								float damage;
-								bool criticial 	= characterStats.CriticalDamageTrigger();
-								if (criticial){
+								bool critical 	= characterStats.CriticalDamageTrigger();
+								if (critical){
 									// A critical hit ignores defense. For example, power 20 times
 									// 1.25 times multiplier 1 gives 25. A normal hit of 20 times
 									// 0.75 minus defense 5 gives 10. Both kinds deal at least 1.
@@ -867,12 +867,12 @@ public class CharacterActions : MonoBehaviour {
 
 			// The fighter lands behind the target. If that point is occupied, it moves up by
 			// distance plus the target's Z scale instead.
-			Vector3 posotion 		= target.transform.position - target.transform.forward * (distance + target.localScale.z * 0.5f);
-			Collider[] colliders	= Physics.OverlapSphere(posotion,0.1f);
+			Vector3 position 		= target.transform.position - target.transform.forward * (distance + target.localScale.z * 0.5f);
+			Collider[] colliders	= Physics.OverlapSphere(position,0.1f);
 			if (colliders.Length > 0){
-				posotion 		+= target.transform.up * (distance + target.localScale.z);
+				position 		+= target.transform.up * (distance + target.localScale.z);
  	     	}
- 	     	transform.position 	= posotion;
+ 	     	transform.position 	= position;
 			if (!forms[transformationLevel].retainEnergy){
 				characterStats.curEnergy 	-= energyCost;
 			}
